@@ -1,4 +1,3 @@
-using Enterprise.Configuration.Subsets;
 
 using System.Management.Automation;
 

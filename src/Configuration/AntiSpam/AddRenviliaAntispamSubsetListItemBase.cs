@@ -8,8 +8,6 @@ using Configuration.SecurityForExchange.Antispam.Engine;
 using Enterprise.Common;
 using Enterprise.Common.Collections;
 using Enterprise.Configuration;
-using Enterprise.Configuration.Subsets;
-using Enterprise.Configuration.Subsets.Miscellaneous.MiscellaneousSubsetsFactory10;
 using Renvilia.Powershell.Cmdlet;
 
 namespace Renvilia.Powershell.Configuration.AntiSpam

@@ -1,7 +1,6 @@
 using System.Linq;
 using Configuration.SecurityForExchange;
 using Configuration.SecurityForExchange.Antispam.Engine;
-using Renvilia.Powershell.Query;
 
 namespace Renvilia.Powershell.Configuration.AntiSpam
 {

@@ -16,7 +16,7 @@ namespace Renvilia.Powershell.Configuration.AntiSpam
 
         protected override void ProcessRecord()
         {
-            var modifier = Common.Configuration.BigListStorage.BigListSubsetModifierFactory.Create<IAntispamBlacklistSettings2, IAntispamBlacklistItem>();
+            var modifier = BigListSubsetModifierFactory.Create<IAntispamBlacklistSettings2, IAntispamBlacklistItem>();
             // All requested Ids are passed to the modifier in one call.
             modifier.DeleteRange(Items.Select(item=>item.Id).ToArray());
         }

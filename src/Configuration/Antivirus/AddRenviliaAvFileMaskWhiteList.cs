@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Management.Automation;
 using Configuration.SecurityForExchange.Antivirus;
-using Enterprise.Common.Generics;
 using Enterprise.Configuration;
 using Enterprise.Configuration.Subsets.Miscellaneous;
 

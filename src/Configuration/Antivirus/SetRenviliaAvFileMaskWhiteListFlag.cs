@@ -1,9 +1,6 @@
 using System.Management.Automation;
-using Common.Configuration.SubsetsConfiguration;
 using Configuration.SecurityForExchange.Antivirus;
 using Enterprise.Configuration;
-using Renvilia.Powershell.Cmdlet.Configuration.Daldario.Services;
-using Renvilia.Powershell.Query.Configuration;
 
 namespace Renvilia.Powershell.Configuration.Antivirus
 {
