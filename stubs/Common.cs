@@ -2,7 +2,6 @@
 // the event log set-up.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Enterprise.Logging;
 
 namespace Enterprise.Logging

@@ -103,11 +103,9 @@ namespace Common.Containers
 		public StartupEnvironmentContainer(ILiteContainerFactory containerFactory, Func<ILiteContainer, Renvilia.Containers.Events.LoggerEventsContainer> loggerEventsContainerCreator, bool isConsole)
 		{
 			ILiteContainer container = containerFactory.CreateContainer("StartupEnvironment");
-			LoggerEventsContainer = loggerEventsContainerCreator(container);
+			loggerEventsContainerCreator(container);
 			container.OnProvidersRegistrationIsComplete();
 		}
-
-		public Renvilia.Containers.Events.LoggerEventsContainer LoggerEventsContainer { get; private set; }
 	}
 }
 
