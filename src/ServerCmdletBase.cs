@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using Enterprise.Automation;
 using Enterprise.Logging;
@@ -9,7 +10,7 @@ namespace Renvilia.Powershell
 	/// Base for control cmdlets: builds one ServerApi per pipeline run in BeginProcessing and
 	/// disposes it in EndProcessing, so Process can use ServerApi throughout.
 	/// </summary>
-	public abstract class ServerCmdletBase : CommandBase
+	public abstract class ServerCmdletBase : CommandBase, IDisposable
 	{
 		[System.Management.Automation.Parameter]
 		public string ServerAddress
@@ -40,6 +41,12 @@ namespace Renvilia.Powershell
 		{
 			// The null check covers the case where construction in BeginProcessing threw and
 			// ServerApi was never set.
+			ServerApi?.Dispose();
+		}
+
+		public void Dispose()
+		{
+			// PowerShell disposes the cmdlet even when a terminating error skips EndProcessing.
 			ServerApi?.Dispose();
 		}
 	}

@@ -94,6 +94,8 @@ namespace Renvilia.Powershell.Tests
 				shell.Run("Get-RENVILIABackupItem -Server S -ObjectId 7 -FileName '" + file + "'");
 
 				Assert.Equal(stored, File.ReadAllBytes(file));
+				shell.Run("Set-Location '" + shell.DataPath("servers") + "'; Get-RENVILIABackupItem -Server S -ObjectId 7 -FileName out.bin");
+				Assert.Equal(stored, File.ReadAllBytes(shell.DataPath("servers", "out.bin")));
 				Assert.Equal("Backup object 9 was not found.", shell.Fails("Get-RENVILIABackupItem -Server S -ObjectId 9 -FileName '" + file + "'"));
 			}
 		}

@@ -15,7 +15,7 @@ namespace Renvilia.Powershell.Backup
 		protected override void ProcessRecord()
 		{
 			// FileMode.Create overwrites an existing file.
-			using (var fs = new FileStream(FileName, FileMode.Create, FileAccess.Write))
+			using (var fs = new FileStream(GetUnresolvedProviderPathFromPSPath(FileName), FileMode.Create, FileAccess.Write))
 			using (var os = BackupPresentation.GetObjectStream(ObjectId))
 			{
 				var buffer = new byte[4096];

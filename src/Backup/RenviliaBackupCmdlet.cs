@@ -1,3 +1,4 @@
+using System;
 using System.Management.Automation;
 using System.Net;
 using BackupServices.ClientFacade;
@@ -10,7 +11,7 @@ namespace Renvilia.Powershell.Backup
 	/// Backup cmdlets share one ServerApi built in BeginProcessing. BackupPresentation is valid
 	/// only between BeginProcessing and EndProcessing.
 	/// </summary>
-	public abstract class RenviliaBackupCmdlet : PSCmdlet
+	public abstract class RenviliaBackupCmdlet : PSCmdlet, IDisposable
 	{
 		private ServerApi _server;
 
@@ -39,6 +40,12 @@ namespace Renvilia.Powershell.Backup
 			{
 				_server.Dispose();
 			}
+		}
+
+		public void Dispose()
+		{
+			// PowerShell disposes the cmdlet even when a terminating error skips EndProcessing.
+			_server?.Dispose();
 		}
 	}
 }
