@@ -18,10 +18,10 @@ namespace Renvilia.Powershell.Configuration
 		{
 			ConfigurationManager.Modify<TSubset>(subset =>
 			{
-				var newSubetItem = CreateItem();
-				if (!DoesAlreadyExist(subset, newSubetItem))
+				var newSubsetItem = CreateItem();
+				if (!DoesAlreadyExist(subset, newSubsetItem))
 				{
-					AddItem(subset, newSubetItem);
+					AddItem(subset, newSubsetItem);
 					WriteVerbose("The item was succesfully added to the list");
 				}
 				else

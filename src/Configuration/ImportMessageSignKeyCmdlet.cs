@@ -24,20 +24,20 @@ namespace Renvilia.Powershell.Configuration
 
 			ConfigurationManager.Modify<IBackupReleaseAsIsPublicKeyListSubset>(subset =>
 				{
-					foreach (IBackupReleaseAsIsPublicKey localSubset in importedSubset.Items)
+					foreach (IBackupReleaseAsIsPublicKey importedKey in importedSubset.Items)
 					{
 						// SingleOrDefault throws if the list already holds two keys for one
 						// ServerId; ServerId matching here is case-sensitive.
-						IBackupReleaseAsIsPublicKey matchingSubset =
+						IBackupReleaseAsIsPublicKey matchingKey =
 							subset.Items.SingleOrDefault(
-								item => item.ServerId == localSubset.ServerId);
+								item => item.ServerId == importedKey.ServerId);
 
 						// Remove then Add replaces the key per server, so importing the same file
 						// twice leaves one entry per server.
-						if (matchingSubset != null)
-							subset.Items.Remove(matchingSubset);
+						if (matchingKey != null)
+							subset.Items.Remove(matchingKey);
 
-						subset.Items.Add(localSubset);
+						subset.Items.Add(importedKey);
 					}
 				});
 		}

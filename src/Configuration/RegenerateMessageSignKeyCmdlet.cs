@@ -30,8 +30,8 @@ namespace Renvilia.Powershell.Configuration
             string serverId = ConfigurationManager.Load<IServerProductInstallation3>().ServerFqdn;
 
              IBackupReleaseAsIsPublicKey publicKey =
-                publicKeyListSubset.Items.SingleOrDefault(publicKey1 =>
-                                                          CommonAlgorithms.EqualsIgnoreCase(publicKey1.ServerId, serverId));
+                publicKeyListSubset.Items.SingleOrDefault(existingKey =>
+                                                          CommonAlgorithms.EqualsIgnoreCase(existingKey.ServerId, serverId));
 
 			// A missing entry is created rather than failing, so the first regeneration on a
 			// server also works.

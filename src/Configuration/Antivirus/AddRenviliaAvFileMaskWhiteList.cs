@@ -20,7 +20,7 @@ namespace Renvilia.Powershell.Configuration.Antivirus
 		/// </summary>
 		protected override bool DoesAlreadyExist(IAntivirusExclusionSettings3 subset, IFileMask value)
 		{
-			return subset.ExcludedFileMasks.List.Any(emailItem => String.Equals(emailItem.Item, value.Item, StringComparison.OrdinalIgnoreCase));
+			return subset.ExcludedFileMasks.List.Any(fileMask => String.Equals(fileMask.Item, value.Item, StringComparison.OrdinalIgnoreCase));
 		}
 
 		protected override void AddItem(IAntivirusExclusionSettings3 subset, IFileMask newItem)
