@@ -24,7 +24,7 @@ namespace Renvilia.Powershell.Backup
 				{
 					// A read of 0 ends the loop, and writing 0 bytes on that last pass does
 					// nothing.
-					readCount = os.Read(buffer, 0, 4096);
+					readCount = os.Read(buffer, 0, buffer.Length);
 					fs.Write(buffer, 0, readCount);
 				}
 				while (readCount > 0);

@@ -50,7 +50,7 @@ namespace Renvilia.Powershell.Report
 			{
 				var dashboardData = serverApi.DashboardDataProvider.ProvideBriefData(RequestedByScom.IsPresent);
 
-				var data = new ServerStatusData
+				return new ServerStatusData
 				{
 					ServerFqdn = ServerFqdn,
 
@@ -71,8 +71,6 @@ namespace Renvilia.Powershell.Report
 					AntispamBasesCumulativeStatus = GetBasesStatus(dashboardData, DatabaseType.Antispam, serverApi.AntispamBasesAgeStatusCalculator),
 					AntispamBasesIssueDateUtc = GetBasesIssueDate(dashboardData, DatabaseType.Antispam) ?? DateTime.MinValue
 				};
-
-				return data;
 			}
 		}
 
