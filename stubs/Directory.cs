@@ -33,6 +33,7 @@ namespace Enterprise.Common.ActiveDirectory
 
 		public void Dispose()
 		{
+			// An entry is read whole from the directory file, so it holds nothing to release.
 		}
 	}
 

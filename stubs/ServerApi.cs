@@ -62,6 +62,7 @@ namespace Renvilia.TestFacade
 
 		public void Dispose()
 		{
+			// Each call opens and closes its own files, so nothing stays open to release.
 		}
 	}
 
